@@ -192,11 +192,11 @@ namespace TELRAVIK.Wia.CommonCode
         {
             get
             {
-                // If the DistributionLanguage key is absent, the Split call is made on that
-                // result, and parts that do not parse are dropped. For example
+                // An absent DistributionLanguage key is read as an empty string, which gives an
+                // empty set, and parts that do not parse are dropped. For example
                 // "English,Klingon,German" gives {English, German}.
                 return new HashSet<MetaLanguage.Language>(
-                    this.distributionVolumeIdIniFileReader.GetStringValue(VolumeIdSection, DistributionLanguageKey).
+                    (this.distributionVolumeIdIniFileReader.GetStringValue(VolumeIdSection, DistributionLanguageKey) ?? string.Empty).
                     Split(',').
                     Select(s => MetaLanguage.GetLanguageFromString(s)).
                     Where(l => l != null).
