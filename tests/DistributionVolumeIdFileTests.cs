@@ -19,8 +19,8 @@ namespace TELRAVIK.Wia.CommonCode.Tests
             Assert.Equal("{0A1B2C3D-0000-4000-8000-000000000002}", file.DistributionPackageGuid);
             Assert.Equal("{0A1B2C3D-0000-4000-8000-000000000003}", file.DistributionGuid);
             Assert.Equal(new[] { MetaLanguage.Language.English, MetaLanguage.Language.German }, file.DistributionLanguages);
-            Assert.Equal("bin/setup.exe", file.SetupExeRelativePathFromRoot);
-            Assert.Equal("bin/UpdateInfo.xml", file.UpdateInfoXmlRelativePathFromRoot);
+            Assert.Equal("Installer/setup.exe", file.SetupExeRelativePathFromRoot);
+            Assert.Equal("Installer/UpdateInfo.xml", file.UpdateInfoXmlRelativePathFromRoot);
         }
 
         [Fact]

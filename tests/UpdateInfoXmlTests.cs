@@ -13,7 +13,7 @@ namespace TELRAVIK.Wia.CommonCode.Tests
         [Fact]
         public void ReadsEveryProperty()
         {
-            var updateInfo = new UpdateInfoXml(Path.Combine(TestData.CoreFolder, "bin", "UpdateInfo.xml"));
+            var updateInfo = new UpdateInfoXml(Path.Combine(TestData.CoreFolder, "Installer", "UpdateInfo.xml"));
 
             // The second English title is dropped: the first title of a language wins.
             Assert.Equal(
