@@ -71,6 +71,10 @@ namespace TELRAVIK.Wia.CommonCode.Example
                 Console.WriteLine("    Languages: {0}", string.Join(", ", volumeIdFile.DistributionLanguages));
                 Console.WriteLine("    Setup exe: {0}", volumeIdFile.SetupExeRelativePathFromRoot);
                 Console.WriteLine("    UpdateInfo: {0}", volumeIdFile.UpdateInfoXmlRelativePathFromRoot);
+                if (volumeIdFile.UpdateInfoXmlRelativePathFromRoot == null)
+                {
+                    continue;
+                }
 
                 var updateInfo = new UpdateInfoXml(Path.Combine(distributionFolder, volumeIdFile.UpdateInfoXmlRelativePathFromRoot));
                 Console.WriteLine("  UpdateInfo.xml:");
