@@ -66,7 +66,7 @@ namespace TELRAVIK.Wia.Toolbox
         /// <returns>The integer, or null if nothing is selected or the text is not an integer.</returns>
         public int? GetInnerTextInteger(string xpath)
         {
-            return int.TryParse(this.GetInnerText(xpath), NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) ? value : (int?)null;
+            return ParseInteger(this.GetInnerText(xpath));
         }
 
         /// <summary>
@@ -116,16 +116,7 @@ namespace TELRAVIK.Wia.Toolbox
         /// <returns>The integers in document order; empty if nothing is selected.</returns>
         public IEnumerable<int> GetMultipleInnerTextIntegers(string xpath)
         {
-            var values = new List<int>();
-            foreach (var text in this.GetMultipleInnerText(xpath))
-            {
-                if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value))
-                {
-                    values.Add(value);
-                }
-            }
-
-            return values;
+            return this.GetMultipleInnerText(xpath).Select(ParseInteger).Where(value => value.HasValue).Select(value => value.Value).ToList();
         }
 
         /// <summary>
@@ -144,6 +135,16 @@ namespace TELRAVIK.Wia.Toolbox
                 this.document.SelectNodes(xpath, this.namespaceManager).Cast<XmlNode>().
                 Select(node => new Tuple<string, string>(node.Attributes?[attributeName]?.Value ?? defaultAttributeValue, node.InnerText)).
                 ToList();
+        }
+
+        /// <summary>
+        /// Parses a text as an integer in the invariant culture.
+        /// </summary>
+        /// <param name="text">The text.</param>
+        /// <returns>The integer, or null if the text is not an integer.</returns>
+        private static int? ParseInteger(string text)
+        {
+            return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) ? value : (int?)null;
         }
     }
 }
