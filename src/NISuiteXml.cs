@@ -834,8 +834,7 @@ namespace TELRAVIK.Wia.CommonCode
             {
                 // Compares by Index only, so SortedSet treats two volumes with the same index as
                 // one entry.
-                var volumeNumberComparison = x.Index.CompareTo(y.Index);
-                return volumeNumberComparison;
+                return x.Index.CompareTo(y.Index);
             }
         }
     }
