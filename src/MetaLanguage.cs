@@ -2,6 +2,7 @@ namespace TELRAVIK.Wia.CommonCode
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using System.Runtime.Serialization;
 
@@ -44,7 +45,7 @@ namespace TELRAVIK.Wia.CommonCode
         {
             // The d4 format pads with zeros, so English (9) gives "0009" and SimplifiedChinese
             // (0x0804 = 2052) gives "2052".
-            return string.Format(global::System.Globalization.CultureInfo.InvariantCulture, "{0,4:d4}", (int)language);
+            return string.Format(CultureInfo.InvariantCulture, "{0,4:d4}", (int)language);
         }
 
         /// <summary>
@@ -74,7 +75,7 @@ namespace TELRAVIK.Wia.CommonCode
         /// Best language that represents provided <paramref name="cultureInfo" />, that fits in <paramref
         /// name="availableInstallerLanguages" />.
         /// </returns>
-        public static Language GetBestInstallerLanguage(IEnumerable<Language> availableInstallerLanguages, System.Globalization.CultureInfo cultureInfo)
+        public static Language GetBestInstallerLanguage(IEnumerable<Language> availableInstallerLanguages, CultureInfo cultureInfo)
         {
             // The parent culture is tried first. For example, de-DE (LCID 0x0407) has the parent
             // de (0x0007 = German), which is a member, while 0x0407 itself is not. The cast does
