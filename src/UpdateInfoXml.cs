@@ -119,9 +119,9 @@ namespace TELRAVIK.Wia.CommonCode
         {
             get
             {
-                var size = this.updateInfoXmlReader.GetInnerTextInteger(UpdateInfoClientPath + "longestPath");
+                var longestPath = this.updateInfoXmlReader.GetInnerTextInteger(UpdateInfoClientPath + "longestPath");
                 // A missing or unparsable value is reported as 0.
-                return size == null ? 0 : size.Value;
+                return longestPath == null ? 0 : longestPath.Value;
             }
         }
 
