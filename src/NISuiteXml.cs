@@ -22,7 +22,7 @@ namespace TELRAVIK.Wia.CommonCode
         /// <summary>
         /// XPath prefix that every query below uses for the nisuite.xml namespace.
         /// </summary>
-        private const string Namespace = "nis";
+        private const string NamespacePrefix = "nis";
 
         /// <summary>
         /// Internal object to call the comparer to sort volumes.
@@ -60,7 +60,7 @@ namespace TELRAVIK.Wia.CommonCode
                 // The root path is kept so the selective download DLL path can be resolved against
                 // it later.
                 this.suiteRootDirectoryFullPath = suiteRootDirectoryFullPath;
-                this.nisuiteXmlReader = new MetaXmlReader(Path.Combine(suiteRootDirectoryFullPath, Filename), Namespace);
+                this.nisuiteXmlReader = new MetaXmlReader(Path.Combine(suiteRootDirectoryFullPath, Filename), NamespacePrefix);
                 // The suite interface is loaded lazily, the first time a Distribution needs it.
                 this.suiteInterface = null;
             }
