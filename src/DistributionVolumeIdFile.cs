@@ -27,37 +27,37 @@ namespace TELRAVIK.Wia.CommonCode
         private const string VolumeIdSection = "Volume Id";
 
         /// <summary>
-        /// Volume key within SectionDistributionSettings.
+        /// Volume key within VolumeIdSection.
         /// </summary>
         private const string VolumeKey = "Volume";
 
         /// <summary>
-        /// TotalNumberOfVolumesInDistribution key within SectionDistributionSettings.
+        /// TotalNumberOfVolumesInDistribution key within VolumeIdSection.
         /// </summary>
         private const string TotalNumberOfVolumesInDistributionKey = "TotalNumberOfVolumesInDistribution";
 
         /// <summary>
-        /// DistPackageGuid key within SectionDistributionSettings.
+        /// DistPackageGuid key within VolumeIdSection.
         /// </summary>
         private const string DistPackageGuidKey = "DistPackageGUID";
 
         /// <summary>
-        /// DistributionGuid key within SectionDistributionSettings.
+        /// DistributionGuid key within VolumeIdSection.
         /// </summary>
         private const string DistributionGuidKey = "DistributionGUID";
 
         /// <summary>
-        /// DistributionLanguage key within SectionDistributionSettings.
+        /// DistributionLanguage key within VolumeIdSection.
         /// </summary>
         private const string DistributionLanguageKey = "DistributionLanguage";
 
         /// <summary>
-        /// ExePath key within SectionDistributionSettings.
+        /// ExePath key within VolumeIdSection.
         /// </summary>
         private const string ExePathKey = "ExePath";
 
         /// <summary>
-        /// UpdateInfoFile key within SectionDistributionSettings.
+        /// UpdateInfoFile key within VolumeIdSection.
         /// </summary>
         private const string UpdateInfoFileKey = "UpdateInfoFile";
 
